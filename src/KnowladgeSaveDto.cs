@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Serialized save record for one knowledge entry.
+/// </summary>
+[Serializable]
+public class KnowladgeSaveDto
+{
+    public string KnowladgeName;
+    public int LevelReached;
+}

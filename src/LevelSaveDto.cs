@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// One save entry per level, matched to map points by LevelName.
+/// </summary>
+[Serializable]
+public class LevelSaveDto
+{
+    public string LevelName;
+    public bool LevelFinished = false;
+}
