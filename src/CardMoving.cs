@@ -1,5 +1,4 @@
 using Assets.FenviFen.Enums;
-using Assets.FenviFen.Interfaces;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;

@@ -416,7 +416,7 @@ public class EffectSolver : MonoBehaviour
     {
         sfxManager.TriggerEffect("kill_card");
 
-        cards[effect.From.Value].Die(effectTime: timeBetweenEffects);
+        cards[effect.From.Value].Die(time: timeBetweenEffects);
         // Clears the card slot and frees the tile at once, so the position can be reused while the
         // death animation plays.
         FreePos(effect.From.Value);
@@ -426,7 +426,7 @@ public class EffectSolver : MonoBehaviour
     {
         sfxManager.TriggerEffect("kill_card");
 
-        cards[effect.From.Value].Vanish(effectTime: timeBetweenEffects);
+        cards[effect.From.Value].Vanish(time: timeBetweenEffects);
         FreePos(effect.From.Value);
         return timeBetweenEffects;
     }
@@ -440,7 +440,7 @@ public class EffectSolver : MonoBehaviour
     {
         sfxManager.TriggerEffect("kill_card");
         cards[effect.From.Value].ChangingLifespan(timeBetweenEffects * 2f / 3, effect.AffectedCard);
-        cards[effect.From.Value].Die(effectTime: timeBetweenEffects * 2 / 3);
+        cards[effect.From.Value].Die(time: timeBetweenEffects * 2 / 3);
 
         FreePos(effect.From.Value);
         // The lifespan change and death each take two thirds of a step, for a total of four
@@ -475,7 +475,7 @@ public class EffectSolver : MonoBehaviour
     private bool CheckLoss()
     {
         var reason = gameController.TestIsLoss(out var result);
-        if (reason != LossReason.None)
+        if (reason != LossReason.NotLoss)
         {
             // The loss screen reads its messages from this static list, so it is filled before the
             // scene loads.

@@ -107,7 +107,7 @@ namespace Assets.FenviFen
             // Shuffles by a random sort key and takes up to count cards; count larger than the
             // dead pack just revives them all.
             var toRevive = gameController.DeadPack.OrderBy(x => Random.Range(0.0f, 1f))
-                .Take(count).Select(x => GameController.CardToInstance(x.CardData)).ToList();
+                .Take(count).Select(x => GameController.CardToInstance(x.CardData, default)).ToList();
             gameController.AddToHand(toRevive);
             // Lore progresses once per call, however many cards are revived.
             result.AddIfNotNull(gameController.CardKnowledge[evalCard.CardData].Progress());

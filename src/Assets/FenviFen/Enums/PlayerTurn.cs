@@ -1,4 +1,3 @@
-using Assets.FenviFen.States;
 using UnityEngine;
 
 namespace Assets.FenviFen.Enums {
