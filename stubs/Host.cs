@@ -52,7 +52,7 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScripts(params Assembly[] assemblies)
         {
-            MonoImporter.assemblies.AddRange(assemblies);
+            MonoImporter.assemblies.AddRange(assemblies.Except(MonoImporter.assemblies).ToList());
             foreach (var type in assemblies.SelectMany(a => a.GetTypes()).Where(t => t.IsDefined(typeof(InitializeOnLoadAttribute), false)))
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
@@ -80,12 +80,8 @@ namespace UnityEngine
 
         internal static void RequestScene(string name)
         {
-            if (!scenes.ContainsKey(name))
-            {
-                Debug.LogError($"Scene '{name}' couldn't be loaded because the host has no builder registered under that name.");
-                return;
-            }
-            sceneToLoad = name;
+            if (scenes.ContainsKey(name)) sceneToLoad = name;
+            else LoadScene(name);
         }
 
         /// <summary>
@@ -94,12 +90,17 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(string name)
         {
+            if (!scenes.TryGetValue(name, out var build))
+            {
+                Debug.LogError($"Scene '{name}' couldn't be loaded because the host has no builder registered under that name.");
+                return;
+            }
             foreach (var root in roots.ToList().Where(r => !r.gameObject.keptOnLoad))
             {
                 DestroyNow(root.gameObject);
             }
             Scene = name;
-            scenes[name]();
+            build();
             SceneLoaded(name);
         }
 
