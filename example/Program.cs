@@ -47,19 +47,27 @@ public static class Program
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";
+        // X is the rest of the line, or all of it but the number that ends a scroll or a slide.
+        var numbered = words[0] == "scroll" || words[0] == "slide";
+        var count = numbered && words.Length > 2 ? 3 : Math.Min(words.Length, 2);
+        var name = string.Join(' ', words, 1, Math.Max(0, words.Length - (numbered ? 2 : 1)));
+        var number = words[words.Length - 1];
         GameObject target = null;
-        if (words.Length > 1 && words[0] != "wait")
+        if (name.Length > 0 && words[0] != "wait")
         {
-            target = Host.Find(words[1]);
+            target = Host.Find(name);
             if (target == null)
-                return $"no active object '{words[1]}'";
+                return $"no active object '{name}'";
         }
 
-        switch ((words[0], words.Length))
+        switch ((words[0], count))
         {
             case ("show", 1):
                 return Host.Screen();
             case ("click", 2):
+                // The mouse reaches X a moment before the button goes down, as a hand moves it.
+                Host.PointerEnter(target);
+                Host.Run(1);
                 Host.Click(target);
                 break;
             case ("enter", 2):
@@ -71,13 +79,13 @@ public static class Program
             case ("key", 1):
                 Host.KeyDown();
                 break;
-            case ("scroll", 3) when float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var delta):
+            case ("scroll", 3) when float.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out var delta):
                 Host.Scroll(target, delta);
                 break;
-            case ("slide", 3) when float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var value) && target.GetComponent<Slider>() != null:
+            case ("slide", 3) when float.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) && target.GetComponent<Slider>() != null:
                 target.GetComponent<Slider>().value = value;
                 break;
-            case ("wait", 2) when float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds):
+            case ("wait", 2) when float.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds):
                 Host.Run(seconds);
                 break;
             case ("quit", 1):

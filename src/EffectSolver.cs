@@ -282,7 +282,7 @@ public class EffectSolver : MonoBehaviour
     {
         var card = cardsCreator.Create(effect.AffectedCard, transform);
         card.transform.position = fromDeadToHandStartingPos.position;
-        hand.BackToHand(card.cardScript, timeBetweenEffects);
+        hand.BackToHand(card.cardScript, timeBetweenEffects, createHolder: true);
         return timeBetweenEffects;
     }
 

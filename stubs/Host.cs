@@ -31,6 +31,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string sceneToLoad;
         internal static bool buildingPrefab;
+        static bool loading;
         static GameObject hovered;
 
         /// <summary>
@@ -100,7 +101,17 @@ namespace UnityEngine
                 DestroyNow(root.gameObject);
             }
             Scene = name;
-            build();
+            // As when the engine reads a scene file, every object has its values before any wakes.
+            loading = true;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                loading = false;
+            }
+            foreach (var root in roots.ToList()) AwakeHierarchy(root.gameObject);
             SceneLoaded(name);
         }
 
@@ -123,7 +134,7 @@ namespace UnityEngine
 
         internal static void Awake(Component component)
         {
-            if (!(component is Behaviour b) || b.awoken) return;
+            if (loading || !(component is Behaviour b) || b.awoken) return;
             b.awoken = true;
             Call(b, "Awake");
         }
@@ -237,6 +248,11 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
+            if (owner == null || !owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the game object is inactive or destroyed.");
+                return null;
+            }
             var co = new Coroutine(owner, routine);
             co.Advance();
             if (!co.done) coroutines.Add(co);
@@ -266,7 +282,17 @@ namespace UnityEngine
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
                 var data = new PointerEventData { position = target.transform.position };
-                foreach (var h in handlers) send(h, data);
+                foreach (var h in handlers)
+                {
+                    try
+                    {
+                        send(h, data);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
                 return;
             }
         }
@@ -276,7 +302,8 @@ namespace UnityEngine
         /// </summary>
         public static void PointerEnter(GameObject target)
         {
-            if (hovered != null && hovered != target) PointerExit(hovered);
+            if (hovered == target) return;
+            if (hovered != null) PointerExit(hovered);
             hovered = target;
             Input.mousePosition = target.transform.position;
             Send<IPointerEnterHandler>(target, (h, d) => h.OnPointerEnter(d));
@@ -294,7 +321,7 @@ namespace UnityEngine
         /// </summary>
         public static void Click(GameObject target)
         {
-            if (hovered != target) PointerEnter(target);
+            PointerEnter(target);
             Input.mousePosition = target.transform.position;
             Input.mouseDown = true;
             Input.anyKeyDown = true;

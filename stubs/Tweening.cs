@@ -140,7 +140,15 @@ namespace DG.Tweening
             foreach (var t in active.ToList())
             {
                 if (!t.Alive()) t.Kill();
-                if (!t.killed && !t.nested) t.Goto(t.elapsed + deltaTime);
+                try
+                {
+                    if (!t.killed && !t.nested) t.Goto(t.elapsed + deltaTime);
+                }
+                catch (Exception e)
+                {
+                    t.Kill();
+                    Debug.LogException(e);
+                }
             }
             active.RemoveAll(t => t.killed || t.completed || t.nested);
         }

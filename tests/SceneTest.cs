@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A fresh run of the example: no objects, a fresh save folder, no level chosen.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected readonly string folder = Directory.CreateTempSubdirectory().FullName;
+
+    protected SceneTest()
+    {
+        Host.Reset();
+        Application.persistentDataPath = folder;
+        InitByLevelData.fromMenu = null;
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        Directory.Delete(folder, true);
+    }
+
+    protected static void Load(string scene)
+    {
+        Scenes.Start(scene);
+        Host.Run(3);
+    }
+
+    /// <summary>
+    /// Types the commands into the example.
+    /// </summary>
+    protected static void Do(params string[] commands)
+    {
+        foreach (var command in commands) Assert.Equal("", Program.Execute(command));
+    }
+
+    protected static void Click(Component c) => Do("click " + c.gameObject.GetInstanceID());
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    protected static T Find<T>(string name) => Host.Find(name).GetComponent<T>();
+
+    protected static GameController Game => Find<GameController>();
+    protected static GridTile Tile(int x, int y) => Find<GridCreator>()[x, y];
+    protected static CardScript Card(string name) => Find<CardScript>("card: " + name);
+    protected static CardScript[] Hand => Find<HandDeckController>().CardScripts.ToArray();
+
+    protected static void AssertOn(GridTile tile, CardScript card) =>
+        Assert.True(Vector3.Distance(tile.transform.position + Vector3.forward, card.transform.position) < 0.01f, $"{card.name} at {card.transform.position}");
+
+    protected string SaveText => File.ReadAllText(Path.Combine(folder, GameController.SaveFileName));
+}
