@@ -16,6 +16,7 @@ public static partial class Scenes
     {
         MainCamera();
         var background = Image("Background", null, 0, 0, 1920, 1080, new Color(0.3f, 0.3f, 0.3f));
+        background.gameObject.AddComponent<ImageFlickerRandomizer>();
         var game = Make<GameController>("GameController");
         game.CardData = Content.Cards;
         game.CombinationData = Content.Combinations;
@@ -71,6 +72,7 @@ public static partial class Scenes
         endTurn.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(200, 80);
         solver.endTurnButton = endTurn.gameObject.AddComponent<Button>();
         solver.endTurnButton.onClick.AddListener(moving.EndTurn);
+        endTurn.gameObject.AddComponent<EndTurn>();
         var hint = Image("End turn hint", null, 720, -330, 60, 60);
         var blink = hint.gameObject.AddComponent<Blink>();
         blink.blinkColor = new Color(1, 0.9f, 0.2f);
@@ -94,6 +96,9 @@ public static partial class Scenes
         solver.audioSource = solver.gameObject.AddComponent<AudioSource>();
         solver.audioSource.clip = Content.Clip("level ambience", 600);
         solver.audioSource.volume = SFXManager.MusicVolume;
+
+        var tip = Text("Tutorial tip", null, 0, -230, 900, 40, "Select a card, then an allowed tile; then end your turn.");
+        tip.gameObject.AddComponent<DestroyMeIfLoaded>().doNotShowIfLoaded = new List<Assets.FenviFen.LevelData> { Content.Den };
 
         var placement = Make<GridInitialCardPlacement>("InitialPlacement");
         placement.gridCreator = grid;

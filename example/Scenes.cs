@@ -18,9 +18,12 @@ public static partial class Scenes
         LayerMask.Layers = new[] { "Default", "DeadImage" };
         Host.RegisterScene("ExampleScene", ExampleScene);
         Host.RegisterScene("Level", Level);
-        Host.RegisterScene("WinScene", () => Make("placeholder"));
-        Host.RegisterScene("LossScene", () => Make("placeholder"));
-        Host.RegisterScene("EndScene", () => Make("placeholder"));
+        Host.RegisterScene("MainMenu", MainMenu);
+        Host.RegisterScene("Map", Map);
+        Host.RegisterScene("Levels", Levels);
+        Host.RegisterScene("WinScene", WinScene);
+        Host.RegisterScene("LossScene", LossScene);
+        Host.RegisterScene("EndScene", EndScene);
         Host.LoadScene(firstScene);
     }
 

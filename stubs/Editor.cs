@@ -45,3 +45,16 @@ namespace UnityEditor
         public static void SetExecutionOrder(MonoScript script, int order) => orders[script.GetClass()] = order;
     }
 }
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        /// <summary>
+        /// A call saved with its object, as an author sets one up in the inspector: a copy of the
+        /// object calls the copy of the call's target.
+        /// </summary>
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call) =>
+            unityEvent.AddPersistent(call);
+    }
+}

@@ -309,9 +309,13 @@ namespace UnityEngine
             Send<IPointerEnterHandler>(target, (h, d) => h.OnPointerEnter(d));
         }
 
+        /// <summary>
+        /// The mouse leaves target, for a place where nothing is.
+        /// </summary>
         public static void PointerExit(GameObject target)
         {
             if (hovered == target) hovered = null;
+            Input.mousePosition = new Vector3(1e6f, 1e6f);
             Send<IPointerExitHandler>(target, (h, d) => h.OnPointerExit(d));
         }
 
@@ -362,7 +366,7 @@ namespace UnityEngine
                             parts.Add($"text \"{t.text?.Replace("\n", "\\n")}\" {t.color}");
                             break;
                         case Image i:
-                            parts.Add($"image {i.sprite?.name ?? "none"} {i.color}");
+                            parts.Add($"image {i.sprite?.name ?? "none"} {i.color}" + (i.material.name == Graphic.DefaultMaterial ? "" : $" material {i.material.name}"));
                             break;
                         case RawImage r:
                             parts.Add($"raw image {r.texture?.name ?? "none"} {r.color}");

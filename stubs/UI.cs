@@ -112,6 +112,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
+        internal const string DefaultMaterial = "Default UI Material";
         Material ownMaterial;
 
         public Color color { get; set; } = Color.white;
@@ -122,7 +123,7 @@ namespace UnityEngine.UI
         /// </summary>
         public Material material
         {
-            get => ownMaterial ??= new Material { name = "Default UI Material" };
+            get => ownMaterial ??= new Material { name = DefaultMaterial };
             set => ownMaterial = value;
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,10 @@ public abstract class SceneTest : IDisposable
         Host.Reset();
         Application.persistentDataPath = folder;
         InitByLevelData.fromMenu = null;
+        SFXManager.MusicVolume = 0.31f;
+        SFXManager.EffectVolume = 1;
+        // A fresh program has made no MovingData yet.
+        typeof(MovingData).GetField("created", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     public void Dispose()
@@ -52,5 +57,5 @@ public abstract class SceneTest : IDisposable
     protected static void AssertOn(GridTile tile, CardScript card) =>
         Assert.True(Vector3.Distance(tile.transform.position + Vector3.forward, card.transform.position) < 0.01f, $"{card.name} at {card.transform.position}");
 
-    protected string SaveText => File.ReadAllText(Path.Combine(folder, GameController.SaveFileName));
+    protected string SavePath(string name = "save.json") => Path.Combine(folder, name);
 }
