@@ -416,8 +416,6 @@ namespace UnityEngine
                     return !endOfFrame && time >= resumeAt - 1e-4f;
                 case WaitUntil w:
                     return !endOfFrame && w.predicate();
-                case Coroutine c:
-                    return !endOfFrame && c.done;
                 default:
                     return !endOfFrame && frame > yieldFrame;
             }

@@ -76,7 +76,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public Material material { get; set; }
         public int sortingOrder { get; set; }
     }

@@ -69,9 +69,6 @@ namespace UnityEngine
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
         public int GetSiblingIndex() => Siblings().IndexOf(this);
 
         public void SetSiblingIndex(int index)

@@ -164,7 +164,8 @@ public class MenuTests : SceneTest
     public void OutlineAndSpritesFollowThePointer()
     {
         Load("Level");
-        var outline = Host.Find("End turn").transform.GetChild(0).gameObject;
+        GameObject outline = null;
+        foreach (Transform child in Host.Find("End turn").transform) outline = child.gameObject;
         Do("enter End turn");
         Assert.True(outline.activeSelf);
         Do("exit End turn");
