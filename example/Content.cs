@@ -19,7 +19,10 @@ public static class Content
     public static readonly CardData Shaman = Card("Shaman", CardType.Special, Element.None, 0, 2, EffectAreaType.None, 2,
         "A shaman who speaks to the dead.", "He calls back what the night took.");
     public static readonly CardData Totem = Card("Totem", CardType.Special, Element.Earth, 1, 2, EffectAreaType.DiagonalCross, 4,
-        "A carved totem.", "Its spirit stands with those beside it.");
+        "A carved totem, cut from the oldest tree of the clearing. Every elder added a mark of their own: " +
+        "the first fire, the wolf that followed the hunters home, the shaman who listened to the dead. " +
+        "Children are told not to touch it after dark.",
+        "Its spirit stands with those beside it.");
 
     public static readonly List<CardData> Cards = new List<CardData> { Man, Fire, Shaman, Wolf, Totem };
 

@@ -34,8 +34,8 @@ public static partial class Scenes
         var knowledge = Make<KnowladgesShower>("Lore");
         knowledge.transform.localPosition = new Vector3(720, 60);
         knowledge.gameController = game;
-        knowledge.image = Image("Lore panel", knowledge.transform, 0, 0, 400, 500, new Color(0.9f, 0.85f, 0.7f));
-        knowledge.image.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(400, 500);
+        knowledge.image = Image("Lore panel", knowledge.transform, 0, 0, 400, 300, new Color(0.9f, 0.85f, 0.7f));
+        knowledge.image.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(400, 300);
         knowledge.textSize = 24;
         knowledge.margin = 10;
         knowledge.textColor = new Color(0.1f, 0.1f, 0.1f);
