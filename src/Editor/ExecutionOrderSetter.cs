@@ -32,8 +32,6 @@ public static class ExecutionOrderSetter
     {
         if (orders.TryGetValue(type, out var known))
             return known;
-        // Holds a place while the targets are worked out, so a cycle ends instead of recursing.
-        orders[type] = 0;
 
         var fixedOrder = type.GetCustomAttributes(typeof(ExecutionOrderAttribute), true).Cast<ExecutionOrderAttribute>().ToList();
         var after = type.GetCustomAttributes(typeof(ExecuteAfterAttribute), true).Cast<ExecuteAfterAttribute>().ToList();
