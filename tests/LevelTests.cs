@@ -101,12 +101,7 @@ public class LevelTests : SceneTest
     public void WinMarksTheSaveAndLossListsItsReasons()
     {
         Load("Level");
-        Click(Card("Fire"));
-        Click(Tile(0, 1));
-        Do("click End turn");
-        Click(Card("Totem"));
-        Click(Tile(1, 1));
-        Do("click End turn");
+        WinClearing();
 
         Assert.Equal("WinScene", Host.Scene);
         Assert.True(GameController.LoadSave().Levels.Single(l => l.LevelName == "Clearing").LevelFinished);

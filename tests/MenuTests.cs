@@ -58,12 +58,8 @@ public class MenuTests : SceneTest
         Assert.Equal(Find<MapPoint>("Clearing").transform.position.x, Find<Image>("Token").transform.position.x);
 
         Do("click Play");
-        Click(Card("Fire"));
-        Click(Tile(0, 1));
-        Do("click End turn");
-        Click(Card("Totem"));
-        Click(Tile(1, 1));
-        Do("click End turn", "key");
+        WinClearing();
+        Do("key");
         Assert.Equal("point selectable", Sprite("Den"));
         var steps = new List<string>();
         Find<SFXManager>().OnEffectStart += (s, record) => steps.Add(record.Name);

@@ -54,6 +54,19 @@ public abstract class SceneTest : IDisposable
     protected static CardScript Card(string name) => Find<CardScript>("card: " + name);
     protected static CardScript[] Hand => Find<HandDeckController>().CardScripts.ToArray();
 
+    /// <summary>
+    /// Wins the Clearing in two turns: Fire beside the man, then Totem between the wolves.
+    /// </summary>
+    protected static void WinClearing()
+    {
+        Click(Card("Fire"));
+        Click(Tile(0, 1));
+        Do("click End turn");
+        Click(Card("Totem"));
+        Click(Tile(1, 1));
+        Do("click End turn");
+    }
+
     protected static void AssertOn(GridTile tile, CardScript card) =>
         Assert.True(Vector3.Distance(tile.transform.position + Vector3.forward, card.transform.position) < 0.01f, $"{card.name} at {card.transform.position}");
 
