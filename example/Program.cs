@@ -25,6 +25,7 @@ public static class Program
         System.IO.Directory.CreateDirectory(Application.persistentDataPath);
 
         Host.SceneLoaded += name => Console.WriteLine($"[scene {name} loaded]");
+        AudioSource.Started += source => Console.WriteLine(FormattableString.Invariant($"[sound {source.clip.name} volume {source.volume}]"));
         Scenes.Start(args.Length > 0 ? args[0] : "MainMenu");
         Host.Run(CommandTime);
 

@@ -190,7 +190,16 @@ namespace UnityEngine
         public bool isPlaying => clip != null && time < clip.length;
         public float time => Host.time - startedAt;
 
-        public void Play() => startedAt = Host.time;
+        /// <summary>
+        /// Raised as a source starts to play, for the host to show the sound.
+        /// </summary>
+        public static event Action<AudioSource> Started = source => { };
+
+        public void Play()
+        {
+            startedAt = Host.time;
+            Started(this);
+        }
         public void Stop() => startedAt = float.NegativeInfinity;
 
         internal override void EngineStart()
