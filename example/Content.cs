@@ -163,7 +163,6 @@ public static class Content
     static LevelData ClearingLevel()
     {
         var level = Level("Clearing", 3, 3, (0, 0, Man, true), (0, 2, Wolf, false), (2, 2, Wolf, false));
-        level.IsTutorial = true;
         level.PlayerCards = new List<CardData> { Fire, Shaman, Totem };
         level.LevelStartMessage = "Drive both wolves from the clearing.";
         level.LevelWinMessage = "The clearing is safe.";

@@ -65,7 +65,6 @@ public static partial class Scenes
         initHand.gameController = game;
         initHand.hand = hand;
         initHand.cardsCreator = creator;
-        initHand.moving = moving;
 
         var endTurn = Make<SpriteRenderer>("End turn", null, 720, -400, 200, 80);
         endTurn.sprite = Content.Sprite("end turn");
@@ -82,7 +81,6 @@ public static partial class Scenes
         solver.hand = hand;
         solver.disableOnUse = new List<RaycastHandlerScript> { moving.handMouseHandler };
         solver.gameController = game;
-        solver.cardPrefab = creator.cardPrefab;
         solver.gridCreator = grid;
         solver.sfxManager = sfx;
         solver.activateOnFirstPlay = blink;
@@ -153,7 +151,6 @@ public static partial class Scenes
         card.enemyColor = enemy;
         card.background = Image("background", card.transform, 0, 0, 100, 100);
         card.image = Image("image", card.transform, 0, 5, 70, 70);
-        card.imageTransform = (RectTransform)card.image.transform;
         card.offense = Text("attack", card.transform, -35, -40, 30, 30);
         card.offense.tag = "offenseIndicator";
         card.defense = Text("defence", card.transform, 35, -40, 30, 30);

@@ -65,7 +65,6 @@ public static partial class Scenes
     {
         var tmp = Make<TextMeshProUGUI>(name, parent, x, y, width, height);
         tmp.text = text;
-        tmp.fontSize = 24;
         return tmp;
     }
 
@@ -82,9 +81,9 @@ public static partial class Scenes
         return camera;
     }
 
-    static SFXManager Sounds(string name = "SFX")
+    static SFXManager Sounds()
     {
-        var sfx = Make<SFXManager>(name);
+        var sfx = Make<SFXManager>("SFX");
         sfx.EffectRecords = new System.Collections.Generic.List<SFXRecord>(Content.Sounds);
         return sfx;
     }

@@ -76,8 +76,5 @@ namespace UnityEngine.Serialization
 {
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         /// </summary>
         public static float FrameTime = 1f / 60;
         public static float time { get; private set; }
-        static int frame;
 
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
@@ -149,8 +148,7 @@ namespace UnityEngine
             var method = Message(b.GetType(), message);
             try
             {
-                var result = method?.Invoke(b, null);
-                if (result is IEnumerator routine && b is MonoBehaviour mb) mb.StartCoroutine(routine);
+                method?.Invoke(b, null);
             }
             catch (TargetInvocationException e)
             {
@@ -187,7 +185,6 @@ namespace UnityEngine
         /// </summary>
         public static void Step()
         {
-            frame++;
             time += FrameTime;
             List<Behaviour> toStart;
             while ((toStart = Ordered().Where(b => !b.started && b.isActiveAndEnabled).ToList()).Count > 0)
@@ -264,12 +261,10 @@ namespace UnityEngine
             foreach (var co in coroutines.ToList())
             {
                 if (co.owner == null || !co.owner.gameObject.activeInHierarchy) co.done = true;
-                else if (co.Ready(endOfFrame, frame, time)) co.Advance();
+                else if (co.Ready(endOfFrame, time)) co.Advance();
             }
             coroutines.RemoveAll(c => c.done);
         }
-
-        internal static int Frame => frame;
 
         /// <summary>
         /// Sends a pointer event to the first object up from target that handles it, to each of
@@ -281,7 +276,7 @@ namespace UnityEngine
             {
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
-                var data = new PointerEventData { position = target.transform.position };
+                var data = new PointerEventData();
                 foreach (var h in handlers)
                 {
                     try
@@ -372,7 +367,7 @@ namespace UnityEngine
                             parts.Add($"raw image {r.texture?.name ?? "none"} {r.color}");
                             break;
                         case SpriteRenderer s:
-                            parts.Add($"sprite {s.sprite?.name ?? "none"} {s.color}");
+                            parts.Add($"sprite {s.sprite?.name ?? "none"} {Color.white}");
                             break;
                         case Selectable s:
                             parts.Add(s.interactable ? $"{s.GetType().Name}" : $"{s.GetType().Name} (not interactable)");
@@ -394,19 +389,18 @@ namespace UnityEngine
     public class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         object wait;
         float resumeAt;
-        int yieldFrame;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
-        internal bool Ready(bool endOfFrame, int frame, float time)
+        internal bool Ready(bool endOfFrame, float time)
         {
             switch (wait)
             {
@@ -417,44 +411,27 @@ namespace UnityEngine
                 case WaitUntil w:
                     return !endOfFrame && w.predicate();
                 default:
-                    return !endOfFrame && frame > yieldFrame;
+                    return !endOfFrame;
             }
         }
 
         /// <summary>
-        /// Runs the routine to its next yield; a yielded routine runs nested, to its end.
+        /// Runs the routine to its next yield.
         /// </summary>
         internal void Advance()
         {
-            while (stack.Count > 0)
+            try
             {
-                bool more;
-                try
-                {
-                    more = stack.Peek().MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    done = true;
-                    return;
-                }
-                if (!more)
-                {
-                    stack.Pop();
-                    continue;
-                }
-                wait = stack.Peek().Current;
-                if (wait is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
-                if (wait is WaitForSeconds w) resumeAt = Host.time + w.seconds;
-                yieldFrame = Host.Frame;
+                done = !routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                done = true;
                 return;
             }
-            done = true;
+            wait = routine.Current;
+            if (wait is WaitForSeconds w) resumeAt = Host.time + w.seconds;
         }
     }
 

@@ -19,14 +19,9 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
     [Serializable]
@@ -61,7 +56,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
@@ -90,7 +84,6 @@ namespace UnityEngine
         public override string ToString() => $"({x}, {y})";
     }
 
-    [Serializable]
     public struct Quaternion
     {
         public float x;
@@ -120,8 +113,6 @@ namespace UnityEngine
         /// </summary>
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
-
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         /// <summary>
         /// The rotation whose z axis points along forward and whose y axis leans to upwards.
@@ -211,18 +202,13 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r:0.##}, {g:0.##}, {b:0.##}, {a:0.##})";
     }
 
-    [Serializable]
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
         public float height;
 
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
             this.width = width;
             this.height = height;
         }
@@ -232,12 +218,10 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center;
         public Vector3 size;
 
         public Bounds(Vector3 center, Vector3 size)
         {
-            this.center = center;
             this.size = size;
         }
     }

@@ -37,7 +37,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
@@ -45,17 +44,13 @@ namespace UnityEngine
         /// The sprite takes its texture's name.
         /// </summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
     }
 
     public class Material : Object
     {
-        readonly List<(string, float)> floats = new List<(string, float)>();
-
         public void SetFloat(string propertyName, float value)
         {
-            floats.RemoveAll(f => f.Item1 == propertyName);
-            floats.Add((propertyName, value));
         }
     }
 
@@ -85,7 +80,6 @@ namespace UnityEngine
         Vector2? drawSize;
 
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
 
         /// <summary>
         /// The sprite's size in world units unless set.
@@ -101,14 +95,15 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        float stopAt;
-
-        public bool isPlaying => stopAt > Host.time;
-
         public MainModule main => new MainModule(this);
 
-        public void Play() => stopAt = Host.time + main.duration;
-        public void Stop() => stopAt = 0;
+        public void Play()
+        {
+        }
+
+        public void Stop()
+        {
+        }
 
         public struct MainModule
         {
@@ -209,7 +204,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Public and [SerializeField] fields of [Serializable] classes, through System.Text.Json.
+    /// The public fields of [Serializable] classes, through System.Text.Json.
     /// </summary>
     public static class JsonUtility
     {
@@ -230,13 +225,6 @@ namespace UnityEngine
                 {
                     info.Properties.Remove(p);
                 }
-            }
-            foreach (var field in info.Type.GetFields(flags).Where(f => !f.IsPublic && f.IsDefined(typeof(SerializeField))))
-            {
-                var p = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
-                p.Get = field.GetValue;
-                p.Set = field.SetValue;
-                info.Properties.Add(p);
             }
         }
 

@@ -20,7 +20,6 @@ namespace DG.Tweening
         internal bool killed;
         internal bool nested;
         internal TweenCallback onComplete;
-        internal bool relative;
 
         /// <summary>
         /// Stops the tween where it is, without its callback.
@@ -124,11 +123,7 @@ namespace DG.Tweening
 
         public static void KillAll(bool complete = false)
         {
-            foreach (var t in active.ToList())
-            {
-                if (complete) t.Complete();
-                t.Kill();
-            }
+            foreach (var t in active.ToList()) t.Kill();
             active.Clear();
         }
 
@@ -166,11 +161,10 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Whether the end value is taken as an offset from the start value.
+        /// The scripts ask for absolute end values only, which is what a tween plays here.
         /// </summary>
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
         {
-            t.relative = isRelative;
             return t;
         }
     }
@@ -178,14 +172,14 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         static TweenerCore<T> To<T>(UnityEngine.Object target, Func<T> get, Action<T> set, T end, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> plus) =>
-            DOTween.Play(new TweenerCore<T>(target, get, set, end, duration, lerp, plus));
+            Func<T, T, float, T> lerp) =>
+            DOTween.Play(new TweenerCore<T>(target, get, set, end, duration, lerp));
 
         static TweenerCore<Vector3> To(Transform t, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
-            To(t, get, set, end, duration, Vector3.Lerp, (a, b) => a + b);
+            To(t, get, set, end, duration, Vector3.Lerp);
 
         static TweenerCore<float> To(UnityEngine.Object target, Func<float> get, Action<float> set, float end, float duration) =>
-            To(target, get, set, end, duration, (a, b, k) => a + (b - a) * k, (a, b) => a + b);
+            To(target, get, set, end, duration, (a, b, k) => a + (b - a) * k);
 
         public static TweenerCore<Vector3> DOMove(this Transform t, Vector3 end, float duration) =>
             To(t, () => t.position, v => t.position = v, end, duration);
@@ -206,14 +200,13 @@ namespace DG.Tweening
             t.DOScale(new Vector3(end, end, end), duration);
 
         public static TweenerCore<Quaternion> DORotate(this Transform t, Vector3 endEuler, float duration) =>
-            To(t, () => t.rotation, q => t.rotation = q, Quaternion.Euler(endEuler), duration, Quaternion.Slerp, (a, b) => a * b);
+            To(t, () => t.rotation, q => t.rotation = q, Quaternion.Euler(endEuler.x, endEuler.y, endEuler.z), duration, Quaternion.Slerp);
 
         public static TweenerCore<Quaternion> DOLocalRotate(this Transform t, Vector3 endEuler, float duration) =>
-            To(t, () => t.localRotation, q => t.localRotation = q, Quaternion.Euler(endEuler), duration, Quaternion.Slerp, (a, b) => a * b);
+            To(t, () => t.localRotation, q => t.localRotation = q, Quaternion.Euler(endEuler.x, endEuler.y, endEuler.z), duration, Quaternion.Slerp);
 
         public static TweenerCore<Color> DOColor(this Graphic g, Color end, float duration) =>
-            To(g, () => g.color, c => g.color = c, end, duration, Color.Lerp,
-                (a, b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a));
+            To(g, () => g.color, c => g.color = c, end, duration, Color.Lerp);
 
         public static TweenerCore<float> DOFade(this Graphic g, float end, float duration) =>
             To(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), end, duration);
@@ -234,12 +227,11 @@ namespace DG.Tweening.Core
         readonly Func<T> get;
         readonly Action<T> set;
         readonly Func<T, T, float, T> lerp;
-        readonly Func<T, T, T> plus;
+        readonly T end;
         T from;
-        T end;
 
         internal TweenerCore(UnityEngine.Object target, Func<T> get, Action<T> set, T end, float duration,
-            Func<T, T, float, T> lerp, Func<T, T, T> plus)
+            Func<T, T, float, T> lerp)
         {
             this.target = target;
             this.get = get;
@@ -247,16 +239,11 @@ namespace DG.Tweening.Core
             this.end = end;
             this.duration = duration;
             this.lerp = lerp;
-            this.plus = plus;
         }
 
         internal override bool Alive() => target != null;
 
-        internal override void Begin()
-        {
-            from = get();
-            if (relative) end = plus(from, end);
-        }
+        internal override void Begin() => from = get();
 
         internal override void Apply(float time) => set(lerp(from, end, duration > 0 ? time / duration : 1));
     }

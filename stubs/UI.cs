@@ -68,7 +68,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public Vector2 position;
     }
 
     public interface IEventSystemHandler
@@ -140,24 +139,18 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        /// <summary>
-        /// Whether the pointer is over it.
-        /// </summary>
-        protected bool hovered;
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+        }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) => hovered = true;
-
-        public virtual void OnPointerExit(PointerEventData eventData) => hovered = false;
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+        }
     }
 
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; set; } = new UnityEvent();
 
         public void OnPointerClick(PointerEventData eventData)
         {
@@ -167,14 +160,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         float current;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
 
         /// <summary>
         /// Setting a new value raises onValueChanged.
