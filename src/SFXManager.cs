@@ -27,6 +27,8 @@ public class SFXRecord
 
     public void ResetBasic()
     {
+        Priority = 1;
+        EndAt = float.PositiveInfinity;
     }
 }
 

@@ -59,6 +59,22 @@ public class AuthoringTests
         Assert.Same(man, level.DefaultLayout[3].Card);
         Assert.Single(level.DefaultLayout, d => d.Card != null);
     }
+
+    [Fact]
+    public void SoundMenuItemsSortAndResetTheRecords()
+    {
+        var clip = AudioClip.Create("b", 100, 1, 100, false);
+        var sfx = new GameObject("SFX").AddComponent<SFXManager>();
+        sfx.EffectRecords = new List<SFXRecord> { new SFXRecord { Name = "a" }, new SFXRecord { Name = "b", Priority = 3, EndAt = 0.5f, AudioClip = clip } };
+
+        sfx.SortRecords();
+        sfx.ResetRecordBasicSettings();
+        UnityEngine.Object.DestroyImmediate(sfx.gameObject);
+
+        Assert.Equal(new[] { "b", "a" }, sfx.EffectRecords.Select(r => r.Name));
+        Assert.Same(clip, sfx.EffectRecords[0].AudioClip);
+        Assert.All(sfx.EffectRecords, r => Assert.Equal((1f, float.PositiveInfinity), (r.Priority, r.EndAt)));
+    }
 }
 
 public class RulesTests : IDisposable
