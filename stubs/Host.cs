@@ -341,7 +341,7 @@ namespace UnityEngine
         /// The first active scene object with this id or name.
         /// </summary>
         public static GameObject Find(string idOrName) => SceneObjects().Where(g => g.activeInHierarchy)
-            .FirstOrDefault(g => g.GetInstanceID().ToString() == idOrName || g.name == idOrName);
+            .FirstOrDefault(g => g.GetInstanceID().ToString() == idOrName.TrimStart('#') || g.name == idOrName);
 
         /// <summary>
         /// What the scene shows: each active object that draws or takes pointer events, then each
