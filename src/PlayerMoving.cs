@@ -266,7 +266,7 @@ public class PlayerMoving : MonoBehaviour
         float sum = 0;
         int i = 0;
         // Plays step clips in turn until their total length covers the walk; a clip missing from
-        // the manager is skipped.
+        // the manager is skipped, and when none of them is there the walk stays silent.
         while (sum < duration)
         {
             var clip = sfxManager.GetClipMeta(stepsSounds[i]);
@@ -277,6 +277,7 @@ public class PlayerMoving : MonoBehaviour
                 yield return new WaitForSeconds(clip.length);
             }
             i = (i + 1) % stepsSounds.Length;
+            if (i == 0 && sum == 0) yield break;
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,6 +68,8 @@ public class MenuTests : SceneTest
 
         Assert.Equal(Find<MapPoint>("Den").transform.position.x, Find<Image>("Token").transform.position.x);
         Assert.Contains("step1", steps);
+        Find<PlayerMoving>().stepsSounds = new[] { "no such step" };
+        Assert.True(Task.Run(() => Do("click Clearing", "click Den")).Wait(20000), "a walk with no step sound hangs");
         Do("click Play");
         Assert.Equal("Level", Host.Scene);
         Assert.Equal("Reach the den, or drive off one of its wolves.", Find<TextMeshProUGUI>("Task").text);
