@@ -218,19 +218,19 @@ public class GameController : MonoBehaviour
     {
         List<EffectResult> hist = new List<EffectResult>();
 
-        if (!_data.ContainsKey(from) || !_playerHand.Contains(card))
+        if (!_data.ContainsKey(from) || _playerHand.Contains(card))
             return null;
 
-        if (_data[from] != null)
+        if (_data[from] == null)
             return null;
 
+        hist.AddRange(UpdateCombinations(UpdateCombinationsMode.Remove, from));
         _data[from].Coords = default;
         _data[from] = null;
         _playerHand.Add(card);
 
         CalculateOrder();
 
-        hist.AddRange(UpdateCombinations(UpdateCombinationsMode.Remove, from));
         hist.Add(new EffectResult()
         {
             AffectedCard = card,

@@ -61,6 +61,13 @@ public class GameRulesTests : SceneTest
         game.UpdateCombinations(GameController.UpdateCombinationsMode.Remove, new Vector2Int(0, 1));
         Assert.Equal((1f, 1f), (game[0, 0].ActualAttackPower, game[0, 1].ActualDefencePower));
 
+        var back = Board(Content.Clearing);
+        var fire = InHand(back, Content.Fire);
+        back.MoveFromHand(fire, new Vector2Int(0, 1));
+        Assert.Contains(back.MoveToHand(fire, new Vector2Int(0, 1)), e => e.Type == EffectResultType.MoveFromBoardToHand);
+        Assert.Equal((1f, 1f, null), (back[0, 0].ActualAttackPower, fire.ActualDefencePower, back[0, 1]));
+        Assert.Contains(fire, back.PlayerHand);
+
         var other = Board(Content.Clearing);
         other.MoveFromHand(InHand(other, Content.Shaman), new Vector2Int(0, 1));
         Assert.Same(Content.Totem, other[0, 2].CardData);
