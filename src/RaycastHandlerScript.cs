@@ -7,8 +7,8 @@ using UnityEngine.UI;
 public class RaycastHandlerScript : MonoBehaviour
 {
     /// <summary>
-    /// The custom accessors also attach handlers straight onto cards tracked at subscription time;
-    /// later cards reach subscribers through the forwarding methods.
+    /// Every tracked card reaches subscribers through the forwarding methods, whether it was
+    /// tracked before or after the subscription.
     /// </summary>
     private event EventHandler<CardScript> _onEnter;
     public event EventHandler<CardScript> OnEnter
@@ -16,20 +16,10 @@ public class RaycastHandlerScript : MonoBehaviour
         add
         {
             _onEnter += value;
-            foreach (var t in tracked)
-            {
-                t.pointerEnter += (c) => value(this, c);
-            }
         }
         remove
         {
             _onEnter -= value;
-            foreach (var t in tracked)
-            {
-                // A new lambda never equals the one added, so this removal detaches nothing from
-                // the cards.
-                t.pointerEnter -= (c) => value(this, c);
-            }
         }
     }
 
@@ -39,18 +29,10 @@ public class RaycastHandlerScript : MonoBehaviour
         add
         {
             _onExit += value;
-            foreach (var t in tracked)
-            {
-                t.pointerExit += (c) => value(this, c);
-            }
         }
         remove
         {
             _onExit -= value;
-            foreach (var t in tracked)
-            {
-                t.pointerExit -= (c) => value(this, c);
-            }
         }
     }
 
@@ -60,18 +42,10 @@ public class RaycastHandlerScript : MonoBehaviour
         add
         {
             _onClick += value;
-            foreach (var t in tracked)
-            {
-                t.pointerClick += (c) => value(this, c);
-            }
         }
         remove
         {
             _onClick -= value;
-            foreach (var t in tracked)
-            {
-                t.pointerClick -= (c) => value(this, c);
-            }
         }
     }
 

@@ -46,8 +46,15 @@ public class LevelTests : SceneTest
 
         Click(Tile(1, 0));
         Assert.Null(Game[1, 0]);
+        var handler = Find<RaycastHandlerScript>();
+        var heard = 0;
+        System.EventHandler<CardScript> listener = (s, c) => heard++;
+        handler.OnEnter += listener; handler.OnExit += listener; handler.OnClick += listener;
         Click(shaman);
+        Do("exit card: Shaman");
+        handler.OnEnter -= listener; handler.OnExit -= listener; handler.OnClick -= listener;
         Click(fire);
+        Assert.Equal(3, heard);
         Assert.True(fire.outline.On);
         Assert.False(shaman.outline.On);
         Do("enter " + Tile(0, 1).gameObject.GetInstanceID());
