@@ -25,7 +25,6 @@ public class CardInnerLayout : MonoBehaviour
     public TextMeshProUGUI lifespan;
     public Image background;
     public Image image;
-    private Image oldImage;
     public RectTransform imageTransform;
     public Color enemyColor;
     public Color friendlyColor;
@@ -166,14 +165,14 @@ public class CardInnerLayout : MonoBehaviour
         newImage.sprite = FromTexture(tex);
         newImage.raycastTarget = false;
         newImage.color = new Color(image.color.r, image.color.g, image.color.b, 0);
-        oldImage = image;
+        var oldImage = image;
         // The DeadImage layer keeps the outgoing artwork out of the fade loop in Die.
         oldImage.gameObject.layer = LayerMask.NameToLayer("DeadImage");
 
         (imageTween = DOTween.Sequence()
             .Append(oldImage.DOFade(0, duration))
             .Join(newImage.DOFade(1, duration))
-        ).OnComplete(() => { Destroy(oldImage.gameObject); });
+        ).OnComplete(() => { Destroy(oldImage.sprite); Destroy(oldImage.gameObject); });
         image = newImage;
     }
     
@@ -197,17 +196,17 @@ public class CardInnerLayout : MonoBehaviour
         newImage.sprite = FromTexture(tex);
         newImage.raycastTarget = false;
         newImage.color = new Color(image.color.r, image.color.g, image.color.b, 0);
-        oldImage = image;
+        var oldImage = image;
         oldImage.gameObject.layer = LayerMask.NameToLayer("DeadImage");
 
-        (DOTween.Sequence()
+        (imageTween = DOTween.Sequence()
             .Append(oldImage.DOFade(0, duration / 7))
             .AppendInterval(duration /7)
             .Append(oldImage.DOFade(1, duration / 7))
             .Append(oldImage.DOFade(0, duration / 7))
             .AppendInterval(duration /7)
             .Append(newImage.DOFade(1, duration *2 / 7)))
-            .OnComplete(() => { Destroy(oldImage.gameObject); });
+            .OnComplete(() => { Destroy(oldImage.sprite); Destroy(oldImage.gameObject); });
         image = newImage;
     }
 
@@ -341,10 +340,10 @@ public class CardInnerLayout : MonoBehaviour
 
     public Sequence Attacked(float time, float waitTilStart = 0)
     {
-        // The scale is read before the running move is completed, so a move still in progress sets
-        // the size this returns to.
-        var startScale = transform.localScale;
+        // The running move is completed before the scale is read, so the card returns to its
+        // resting size.
         cardScript.MoveSequence?.Complete();
+        var startScale = transform.localScale;
         return cardScript.MoveSequence = DOTween.Sequence()
             .AppendInterval(waitTilStart)
             .Append(transform.DOScale(startScale * attackedDownscale, time / 2))

@@ -133,5 +133,21 @@ public class LevelTests : SceneTest
 
         Assert.Equal("Man lore 1", Art(Card("Man")));
         Assert.Contains("He keeps the fire and the tribe's stories.", Find<KnowladgesShower>().GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+        var man = Card("Man").GetComponent<CardInnerLayout>();
+        var scale = man.transform.localScale;
+        man.ChangingDefense(1, man.cardScript.Instance);
+        Host.Run(0.1f);
+        man.Attacked(0.4f);
+        man.SwapTexture(man.cardScript.Instance, Game.CardKnowledge[Content.Man], 1);
+        man.SwapTexture(man.cardScript.Instance, Game.CardKnowledge[Content.Man], 1);
+        Host.Run(2);
+        Assert.Equal(scale, man.transform.localScale);
+        Assert.Single(man.GetComponentsInChildren<UnityEngine.UI.Image>(), i => i.name == "image");
+        man.UpdateProperties(Game.CardKnowledge[Content.Man], 1);
+        Host.Run(0.1f);
+        man.Die(1);
+        Host.Step();
+        Assert.Single(man.GetComponentsInChildren<UnityEngine.UI.Image>(), i => i.name == "image");
     }
 }
