@@ -64,7 +64,9 @@ public class GameRulesTests : SceneTest
         var back = Board(Content.Clearing);
         var fire = InHand(back, Content.Fire);
         back.MoveFromHand(fire, new Vector2Int(0, 1));
-        Assert.Contains(back.MoveToHand(fire, new Vector2Int(0, 1)), e => e.Type == EffectResultType.MoveFromBoardToHand);
+        var taken = back.MoveToHand(fire, new Vector2Int(0, 1));
+        Assert.Contains(taken, e => e.Type == EffectResultType.MoveFromBoardToHand);
+        Assert.Contains(taken, e => e.Type == EffectResultType.UpdateDefenceValue && e.AffectedCard == fire);
         Assert.Equal((1f, 1f, null), (back[0, 0].ActualAttackPower, fire.ActualDefencePower, back[0, 1]));
         Assert.Contains(fire, back.PlayerHand);
 

@@ -182,6 +182,9 @@ namespace Assets.FenviFen
                         result.Add(new EffectResult
                             { AffectedCard = ActiveCard, From = cardEffect.Coords, To = ActiveCard.Coords, Type = EffectResultType.UnknownOutOfDefence });
                     }
+                    else
+                        result.Add(new EffectResult
+                            { AffectedCard = ActiveCard, From = cardEffect.Coords, To = ActiveCard.Coords, Type = EffectResultType.UpdateDefenceValue });
 
                     break;
             }
