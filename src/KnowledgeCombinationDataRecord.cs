@@ -16,13 +16,13 @@ public class KnowledgeCombinationDataRecord
 
     public EffectResult Progress()
     {
-        // CurrentCycles is not reset here, unlike the card record.
         CurrentCycles++;
         if (CurrentCycles >= NextStepIn)
         {
             if (Progression + 1 < Key.KnowladgeBase.Count)
             {
                 Progression++;
+                CurrentCycles = 0;
                 // Here the wait is drawn from the range of the step just reached, not the next
                 // one.
                 NextStepIn = UnityEngine.Random.Range(Key.KnowladgeBase[Progression].MinimalWait, Key.KnowladgeBase[Progression].MaximalWait);

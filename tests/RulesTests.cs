@@ -175,6 +175,14 @@ public class RulesTests : IDisposable
         Assert.Equal(int.MaxValue, record.NextStepIn);
         Assert.Null(record.Progress());
         Assert.Equal("step 2", record.Text);
+
+        var pair = ScriptableObject.CreateInstance<CombinationData>();
+        pair.KnowladgeBase = card.KnowladgeBase.Select(s => new KnowledgeStepDefinition { Text = s.Text, MinimalWait = 2, MaximalWait = 2 }).ToList();
+        var known = new KnowledgeCombinationDataRecord { Key = pair, NextStepIn = 1 };
+        Assert.NotNull(known.Progress());
+        Assert.Null(known.Progress());
+        Assert.NotNull(known.Progress());
+        Assert.Equal("step 2", known.Text);
     }
 
     [Fact]
