@@ -13,9 +13,9 @@ public class ImageFlickerRandomizer : MonoBehaviour
         // Each instance gets its own amount and speed, so images do not flicker in step.
         var a = Random.Range(minAmount, maxAmount);
         var s = Random.Range(minSpeed, maxSpeed);
-        // Reading material gives this image its own material instance, so the shared material is
-        // not changed.
+        // A copy gives this image its own material, so the shared material is not changed.
         var r = GetComponent<Image>();
+        r.material = new Material(r.material);
         r.material.SetFloat("_HandDrawnAmount",a);
         r.material.SetFloat("_HandDrawnSpeed",s);
     }

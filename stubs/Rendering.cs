@@ -49,6 +49,15 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        public Material()
+        {
+        }
+
+        /// <summary>
+        /// A copy of source, under its name.
+        /// </summary>
+        public Material(Material source) => name = source.name;
+
         public void SetFloat(string propertyName, float value)
         {
         }

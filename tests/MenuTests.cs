@@ -169,6 +169,11 @@ public class MenuTests : SceneTest
         Assert.True(outline.activeSelf);
         Do("exit End turn");
         Assert.False(outline.activeSelf);
+        var shared = new Material();
+        var flickering = new[] { "one", "two" }.Select(n => new GameObject(n).AddComponent<Image>()).ToList();
+        flickering.ForEach(i => { i.material = shared; i.gameObject.AddComponent<ImageFlickerRandomizer>(); });
+        Host.Step();
+        Assert.Equal(3, flickering.Select(i => i.material).Append(shared).Distinct().Count());
 
         Host.LoadScene("MainMenu");
         Host.Run(1);
