@@ -127,7 +127,7 @@ public class CardMoving : MonoBehaviour
             // The card's old hand parent is destroyed only after the card is reparented here, so
             // it does not go down with it.
             Destroy(futureParent.gameObject);
-            s.Append(selectedCard.transform.parent.DORotate(new Vector3(), t));
+            s.Append(selectedCard.transform.DORotate(new Vector3(), t));
         }, onEnd);
     }
     public static float MoveToTile(CardScript card, GridTile tile, float moveSpeed) => MoveToTile(card, tile, moveSpeed, (_, __) => { }, () => { });

@@ -111,6 +111,7 @@ public class EffectSolver : MonoBehaviour
             }
             if (value)
             {
+                bgTween?.Kill();
                 bgTween = background.DOColor(backroundFreezeColor, backgroundChangeTime);
             }
             else

@@ -22,7 +22,7 @@ public class HandDeckController : MonoBehaviour
 
     [Header("Hand configuration")]
     public float MinAngle = -35;        // placing angles while hand small (full visibility)
-    public float MaxAngle = -35;        // placing angles while hand big (holding the deck) - scrolling
+    public float MaxAngle = 35;         // placing angles while hand big (holding the deck) - scrolling
     public float BaseScale = 1;         // size extended images - deck (>1) / hand (<1)
     [Tooltip("Spacing between cards")]
     public float BaseRadius = 20;

@@ -9,6 +9,7 @@ public class HoverChange : MonoBehaviour,
     public Sprite hoverSprite;
     public Sprite clickSprite;
     private Sprite mainSprite;
+    private bool pointerOver;
 
     /// <summary>
     /// Hides whether the sprite belongs to a UI Image or a SpriteRenderer.
@@ -22,20 +23,23 @@ public class HoverChange : MonoBehaviour,
 
     public void OnPointerEnter(PointerEventData eventData)
     {
+        pointerOver = true;
         wrapper.Set(hoverSprite);
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
+        pointerOver = false;
         wrapper.Set(mainSprite);
     }
 
     /// <summary>
-    /// Goes back to the hover sprite, not the main one, since the pointer is still over the object.
+    /// Goes back to the hover sprite while the pointer is still over the object, else to the main
+    /// one.
     /// </summary>
     public void OnPointerUp(PointerEventData eventData)
     {
-        wrapper.Set(hoverSprite);
+        wrapper.Set(pointerOver ? hoverSprite : mainSprite);
     }
 
     private class SpriteWrapper

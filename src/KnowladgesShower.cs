@@ -91,9 +91,8 @@ public class KnowladgesShower : MonoBehaviour
         if (Mathf.Abs(scroll) > 0) 
         {
             // Offset runs from margin down to -(allTextHeight - TextMaxHeight). Example: 200 of
-            // text in a 150 view scrolls down to -50. When text fits, the lower bound exceeds
-            // margin.
-            currHeight = Mathf.Clamp(currHeight + scroll * 0.1f, -(allTextHeight - TextMaxHeight), margin);
+            // text in a 150 view scrolls down to -50. When text fits, the offset stays at margin.
+            currHeight = Mathf.Clamp(currHeight + scroll * 0.1f, Mathf.Min(-(allTextHeight - TextMaxHeight), margin), margin);
             UpdatePositions();
         }
     }

@@ -30,6 +30,11 @@ public class ParticlesRenderEffect : MonoBehaviour
         particlesCamera.targetTexture = renderTexture;
     }
 
+    private void OnDestroy()
+    {
+        Destroy(renderTexture);
+    }
+
     public void StartForImage(RawImage im, float time)
     {
         // The image's texture and colour are saved so they can be restored once time has passed.
