@@ -241,7 +241,7 @@ public class PlayerMoving : MonoBehaviour
         Current = point;
         WasHere(Current);
         SetImages();
-        StartCoroutine(de());
+        StartCoroutine(PlayStepSounds());
 
         // Play becomes usable at 60% of the walk, and the level text appears only when the walk
         // ends.
@@ -255,7 +255,7 @@ public class PlayerMoving : MonoBehaviour
         });
     }
 
-    private IEnumerator de()
+    private IEnumerator PlayStepSounds()
     {
         if (stepsSounds.Length == 0)
         {
