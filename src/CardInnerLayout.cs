@@ -155,12 +155,12 @@ public class CardInnerLayout : MonoBehaviour
     /// </summary>
     void SwapTexture(Texture2D tex, float duration)
     {
-        GameObject wat = new GameObject("image");
-        Image newImage = wat.AddComponent<Image>();
-        wat.transform.SetParent(image.transform.parent);
-        wat.transform.localScale = image.Size() /100;
-        wat.transform.position = image.transform.position;
-        wat.transform.localRotation = Quaternion.identity;
+        GameObject imageObject = new GameObject("image");
+        Image newImage = imageObject.AddComponent<Image>();
+        imageObject.transform.SetParent(image.transform.parent);
+        imageObject.transform.localScale = image.Size() /100;
+        imageObject.transform.position = image.transform.position;
+        imageObject.transform.localRotation = Quaternion.identity;
         
         newImage.sprite = FromTexture(tex);
         newImage.raycastTarget = false;
@@ -187,11 +187,11 @@ public class CardInnerLayout : MonoBehaviour
     /// </summary>
     void SwapTextureByBlink(Texture2D tex, float duration)
     {
-        GameObject wat = new GameObject("image");
-        Image newImage = wat.AddComponent<Image>();
-        wat.transform.parent = image.transform.parent;
-        wat.transform.localScale = image.transform.localScale;
-        wat.transform.position = image.transform.position;
+        GameObject imageObject = new GameObject("image");
+        Image newImage = imageObject.AddComponent<Image>();
+        imageObject.transform.parent = image.transform.parent;
+        imageObject.transform.localScale = image.transform.localScale;
+        imageObject.transform.position = image.transform.position;
         
         newImage.sprite = FromTexture(tex);
         newImage.raycastTarget = false;
