@@ -119,14 +119,14 @@ public class CardMoving : MonoBehaviour
         MoveToTile(selectedCard, tile, moveSpeed, (s, t) =>
         {
             hand.RemoveFromHand(selectedCard);
-            var futureParent = selectedCard.transform.parent;
+            var oldParent = selectedCard.transform.parent;
             selectedCard.transform.SetParent(transform);
             selectedCard.transform.rotation = Quaternion.identity;
             selectedCard.transform.SetAsLastSibling();
 
             // The card's old hand parent is destroyed only after the card is reparented here, so
             // it does not go down with it.
-            Destroy(futureParent.gameObject);
+            Destroy(oldParent.gameObject);
             s.Append(selectedCard.transform.DORotate(new Vector3(), t));
         }, onEnd);
     }
