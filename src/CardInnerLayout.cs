@@ -278,7 +278,6 @@ public class CardInnerLayout : MonoBehaviour
     /// </summary>
     void ChangeNumber(float val, TextMeshProUGUI text)
     {
-        RectTransform recttransform= text.GetComponent<RectTransform>();
         if (!float.IsInfinity(val))
         {
             GetClosestParent(text.transform).gameObject.SetActive(true);

@@ -84,7 +84,6 @@ namespace Assets.FenviFen
 
         private void InteractiveSettings()
         {
-            var scope = EffectAreaType;
         }
 
         /// <summary>
