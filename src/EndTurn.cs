@@ -16,6 +16,6 @@ public class EndTurn : MonoBehaviour
     {
         // Outline is on only while a 2D ray at the pointer hits this object's own collider; other
         // colliders under the pointer are ignored.
-        outline.On = Physics2D.RaycastAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero).Select(x => x.collider).FirstOrDefault(x => x.transform.gameObject == gameObject) != null;
+        outline.On = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero).Select(x => x.collider).FirstOrDefault(x => x.transform.gameObject == gameObject) != null;
     }
 }

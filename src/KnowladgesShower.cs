@@ -82,7 +82,7 @@ public class KnowladgesShower : MonoBehaviour
     /// </summary>
     public void Update()
     {
-        var hit = Physics2D.RaycastAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero)
+        var hit = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero)
             .Select(x => x.collider)
             .Where(x => x != null && x.transform == image.transform)
             .FirstOrDefault();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LevelButton : MonoBehaviour
 {
-    public Vector2 Size => (Vector2)GetComponentInChildren<SpriteRenderer>().bounds.size;
+    public Vector2 Size => GetComponentInChildren<SpriteRenderer>().bounds.size;
 
     [ReadOnly]
     public Assets.FenviFen.LevelData data;
