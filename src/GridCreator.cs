@@ -207,7 +207,6 @@ public class GridCreator : MonoBehaviour
             for (int y = 0; y < Height; y++)
             {
                 this[x, y].Available = false;
-                this[x, y].Available = false;
             }
     }
     /// <summary>
